@@ -92,9 +92,9 @@ public static class Program
         switch (words[0])
         {
             case "star":
-                return ByDistance<RewardProp>(y).Select(g => g.GetComponent<Collider2D>()).FirstOrDefault(c => c != null);
+                return LiveCollider<RewardProp>(y);
             case "pickup":
-                return ByDistance<ChangeProp>(y).Select(g => g.GetComponent<Collider2D>()).FirstOrDefault(c => c != null);
+                return LiveCollider<ChangeProp>(y);
             case "ring" when words.Length == 2:
                 return ByDistance<Circle>(y).FirstOrDefault()?.GetComponent<Circle>().Colliders.FirstOrDefault(c => c.tag == words[1]);
             case "border" when words.Length == 1:
@@ -106,6 +106,11 @@ public static class Program
     static IEnumerable<GameObject> ByDistance<T>(float y)
     {
         return Engine.objects.Where(g => g.GetComponent<T>() != null).OrderBy(g => Math.Abs(g.transform.position.y - y));
+    }
+
+    static Collider2D LiveCollider<T>(float y)
+    {
+        return ByDistance<T>(y).Select(g => g.GetComponent<Collider2D>()).FirstOrDefault(c => c != null);
     }
 
     static GameObject Named(string name)

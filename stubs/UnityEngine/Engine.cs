@@ -39,7 +39,7 @@ namespace UnityEngine
             live.ForEach(b => Call(b, "LateUpdate"));
             foreach (var r in routines.ToList())
             {
-                if (r.owner == null || r.at <= Time.time + 1e-4f)
+                if (r.owner == null || Due(r.at))
                 {
                     routines.Remove(r);
                     if (r.owner != null)
@@ -57,7 +57,7 @@ namespace UnityEngine
                     g.transform.position += (Vector3)(body.velocity * Time.deltaTime);
                 }
             }
-            foreach (var d in destroys.Where(d => d.at <= Time.time + 1e-4f).ToList())
+            foreach (var d in destroys.Where(d => Due(d.at)).ToList())
             {
                 destroys.Remove(d);
                 if (!(d.obj is null))
@@ -71,6 +71,12 @@ namespace UnityEngine
             }
             Input.mouseDown = Input.overUI = false;
             Input.key = KeyCode.None;
+        }
+
+        // Whether a time booked for now or earlier has come, allowing for float rounding.
+        static bool Due(float at)
+        {
+            return at <= Time.time + 1e-4f;
         }
 
         // Each active, enabled behaviour gets Start once, before its first Update or contact.
