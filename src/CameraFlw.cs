@@ -6,7 +6,7 @@ public class CameraFlw : MonoBehaviour
 {
     Transform playerTrans;
 
-    float smothing = 5;
+    float smoothing = 5;
     float yoff = 5;
 
 
@@ -54,14 +54,14 @@ public class CameraFlw : MonoBehaviour
         }
         else
         {
-            transform.position = Vector3.Lerp(transform.position, new Vector3(0, Mathf.Clamp(playerTrans.position.y, 10f, playerTrans.position.y), -10f), 10 * smothing * Time.deltaTime);
+            transform.position = Vector3.Lerp(transform.position, new Vector3(0, Mathf.Clamp(playerTrans.position.y, 10f, playerTrans.position.y), -10f), 10 * smoothing * Time.deltaTime);
         }
     
     }
 
     void Follow()
     {
-        transform.position = Vector3.Lerp(transform.position, new Vector3(0, yMin, -10f), smothing * Time.deltaTime);
+        transform.position = Vector3.Lerp(transform.position, new Vector3(0, yMin, -10f), smoothing * Time.deltaTime);
     }
 
     public void Gameover()

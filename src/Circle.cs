@@ -18,7 +18,7 @@ public class Circle : MonoBehaviour
         get { return colliders; }
     }
 
-    public Transform PlayerTtrans
+    public Transform PlayerTrans
     {
         set { playerTrans = value; }
     }

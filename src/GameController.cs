@@ -119,7 +119,7 @@ public class GameController : MonoBehaviour
     }
 
     //改变生成过的圈预制体的颜色
-    void SetCircieHseCreated()
+    void SetCircleHasCreated()
     {
         foreach (Circle c in circleHasCreated)
         {
@@ -131,7 +131,7 @@ public class GameController : MonoBehaviour
     public void ChangeCircle()
     {
         SetCirclePrefab();             //设置预制体             
-        SetCircieHseCreated();         //预制体生成过之后设置颜色
+        SetCircleHasCreated();         //预制体生成过之后设置颜色
     }
 
 
@@ -150,7 +150,7 @@ public class GameController : MonoBehaviour
         Circle circle = go.GetComponent<Circle>();
         if (pc!=null)
         {
-            circle.PlayerTtrans = pc.transform;
+            circle.PlayerTrans = pc.transform;
         }
 
         circle.Gc = this;
@@ -302,7 +302,7 @@ public class GameController : MonoBehaviour
 
         foreach (Circle circle in circleHasCreated)
         {
-            circle.PlayerTtrans = go.transform;
+            circle.PlayerTrans = go.transform;
         }
     }
 

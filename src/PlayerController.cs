@@ -33,7 +33,7 @@ public class PlayerController : MonoBehaviour
 
     void Update()
     {
-        Controll();
+        Control();
         AniControl();
     }
 
@@ -50,7 +50,7 @@ public class PlayerController : MonoBehaviour
         ani = GetComponent<Animator>();
     }
 
-    void Controll()
+    void Control()
     {
         if (Input.GetMouseButtonDown(0)&&canControl)
         {
