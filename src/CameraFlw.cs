@@ -107,9 +107,8 @@ public class CameraFlw : MonoBehaviour
                 break;
             }
 
-            Vector3 previousPos = transform.position;
             Vector2 v = Random.insideUnitCircle * 0.1f;
-            transform.position = previousPos + new Vector3(v.x, v.y, 0);
+            transform.position += new Vector3(v.x, v.y, 0);
 
             yield return null;
 

@@ -232,8 +232,7 @@ public class GameController : MonoBehaviour
     //清除所有道具
     void RemoveAllProp()
     {
-        int _count = propTrans.childCount;
-        for (int i = _count-1; i >= 0; i--)
+        for (int i = propTrans.childCount-1; i >= 0; i--)
         {
             Destroy(propTrans.GetChild(i).gameObject);
         }
