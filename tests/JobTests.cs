@@ -10,7 +10,7 @@ using Xunit;
 // The jobs of shared/JOBS.md, played through the start's scenes and commands.
 public class JobTests : IDisposable
 {
-    const float gravityStep = 9.81f / 60;
+    static readonly float gravityStep = 9.81f * Time.deltaTime;
     StringWriter output = new StringWriter();
 
     public JobTests()
